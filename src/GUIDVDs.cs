@@ -3,16 +3,14 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using MediaPortal.Configuration;
 using MediaPortal;
 using MediaPortal.GUI.Library;
 using MediaPortal.Dialogs;
-using MediaPortal.Database;
 using SQLite.NET;
-using MediaPortal.Ripper;
 using MediaPortal.Profile;
 using MediaPortal.Player;
 using MediaPortal.Util;
+using MyDVD;
 
 namespace GUIDVDs
 {
@@ -124,6 +122,56 @@ namespace GUIDVDs
 			VIEW_AS_LARGEICONS=2,
 			VIEW_AS_FILMSTRIP=3
 		};
+
+    enum Types
+    {
+      TYPE_TITLES = 0,
+      TYPE_GENRES = 1,
+      TYPE_YEARS = 2,
+      TYPE_DIRECTORS = 3,
+      TYPE_ACTORS = 4
+    }
+
+    // The Info menu's 1-based positions give the second label of a title row.
+    enum Label
+    {
+      TITLE = 0,
+      SLOTN = 1,
+      GENRE = 2,
+      YEARS = 3,
+      RATING = 4
+    }
+
+    // Columns of the dvd table.
+    enum STitle
+    {
+      TITLE = 1,
+      SLOT = 2,
+      COVER = 3,
+      RATING = 5
+    }
+
+    // Positions in DVD_DB.GetInfo1.
+    enum SInfo
+    {
+      INFO_YEAR = 1,
+      INFO_GENRE = 2
+    }
+
+    // 1-based positions in the context menu.
+    enum Dialog
+    {
+      FILTER = 1,
+      INFO = 2
+    }
+
+    enum Search
+    {
+      CONTAINS = 0,
+      STARTS = 1,
+      ENDSWITH = 2,
+      EQUALS = 3
+    }
     /// <summary>
     /// -1 means no item has been opened yet; it is set to the current type when an item is clicked.
     /// </summary>
@@ -652,7 +700,7 @@ namespace GUIDVDs
           GUIPropertyManager.SetProperty("#slotnumber", "");
           GUIPropertyManager.SetProperty("#xmlf", "");
           image.ColourDiffuse = 0xffffffff;
-          GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, g_Item);
+          GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, d_Item);
           strCurrentFile = GUIPropertyManager.GetProperty("#selecteditem");
           strPicture = Utils.GetCoverArtName(Thumbs.MovieActors, strCurrentFile);
           if (System.IO.File.Exists(strPicture))
@@ -668,7 +716,7 @@ namespace GUIDVDs
           GUIPropertyManager.SetProperty("#slotnumber", "");
           GUIPropertyManager.SetProperty("#xmlf", "");
           image.ColourDiffuse = 0xffffffff;
-          GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, g_Item);
+          GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, a_Item);
           strCurrentFile = GUIPropertyManager.GetProperty("#selecteditem");
           strPicture = Utils.GetCoverArtName(Thumbs.MovieActors, strCurrentFile);
           if (System.IO.File.Exists(strPicture))
@@ -690,7 +738,7 @@ namespace GUIDVDs
       // The selected label and the current type are written to the plugin settings before
       // switching windows, since the details and titles windows read them from there to know what
       // to show.
-      using (MediaPortal.Profile.Settings xmlreader = new MediaPortal.Profile.Settings("myDVDs.xml"))
+      using (MediaPortal.Profile.Settings xmlreader = new MediaPortal.Profile.Settings("MyDVDs.xml"))
 			{
         xmlreader.SetValue("myDVDs", "selitem", item.Label);
         xmlreader.SetValue("myDVDs", "filter", item.Label);

@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
-using MediaPortal.Configuration;
 using MediaPortal.Dialogs;
 using MediaPortal.GUI.Library;
+using Action = MediaPortal.GUI.Library.Action;
 using MediaPortal.Profile;
 
 namespace GUIDVDs

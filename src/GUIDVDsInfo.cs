@@ -1,8 +1,8 @@
 using System;
 using MediaPortal.Player;
 using MediaPortal.Dialogs;
-using MediaPortal.Configuration;
 using MediaPortal.GUI.Library;
+using Action = MediaPortal.GUI.Library.Action;
 using MediaPortal.Profile;
 using System.Collections.Generic;
 using MediaPortal.Util;
