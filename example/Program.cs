@@ -15,8 +15,10 @@ namespace HostExample
 		private static readonly string[] mProperties = {"#itemcount", "#selecteditem", "#slotnumber", "#xmlf", "#filteritem", "#DVDgenre", "#DVDyear"};
 		private static readonly int[] mLists = {10, 11, 12};
 
-		[STAThread]
-		public static void Main()
+		/// <summary>
+		/// Makes the plug-in's windows, loads their skins and registers them, as the host does.
+		/// </summary>
+		public static GUIDVDs.GUIDVDs Start()
 		{
 			GUIDVDs.GUIDVDs plugin = new GUIDVDs.GUIDVDs();
 			foreach (GUIWindow window in new GUIWindow[] {plugin, new GUIDVDsFilter(), new GUIDVDsInfo()})
@@ -25,7 +27,13 @@ namespace HostExample
 					Console.WriteLine("window {0}: skin file not found", window.GetID);
 				GUIWindowManager.Add(window);
 			}
+			return plugin;
+		}
 
+		[STAThread]
+		public static void Main()
+		{
+			GUIDVDs.GUIDVDs plugin = Start();
 			string strText, strImage, strImageFocus, strPicture;
 			plugin.GetHome(out strText, out strImage, out strImageFocus, out strPicture);
 			Console.WriteLine("plug-in: {0} - {1} ({2}), window {3}, setup: {4}", plugin.PluginName(), plugin.Description(), plugin.Author(), plugin.GetWindowId(), plugin.HasSetup() ? "yes" : "no");
@@ -35,16 +43,13 @@ namespace HostExample
 			GUIWindowManager.ActivateWindow(plugin.GetWindowId());
 			PrintState();
 			string strLine;
-			while ((strLine = Console.ReadLine()) != null)
+			while ((strLine = Console.ReadLine()) != null && strLine.Trim() != "quit")
 			{
-				string[] strArgs = strLine.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
-				if (strArgs.Length == 0)
+				if (strLine.Trim().Length == 0)
 					continue;
-				if (strArgs[0] == "quit")
-					break;
 				try
 				{
-					Run(plugin, strArgs);
+					Run(plugin, strLine);
 				}
 				catch (Exception ex)
 				{
@@ -55,8 +60,12 @@ namespace HostExample
 			}
 		}
 
-		private static void Run(GUIDVDs.GUIDVDs plugin, string[] strArgs)
+		/// <summary>
+		/// Carries out one command line on the active window.
+		/// </summary>
+		public static void Run(GUIDVDs.GUIDVDs plugin, string strLine)
 		{
+			string[] strArgs = strLine.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
 			int iWindow = GUIWindowManager.ActiveWindow;
 			switch (strArgs[0])
 			{
