@@ -203,6 +203,8 @@ namespace GUIDVDs
 
 			if (op_actorInfo)
 				DownloadActors(movieDetails);
+			if (op_actorInfo)
+				DownloadDirector(movieDetails);
 
 			// AddMovie returns the library id, which must be set on the details before
 			// SetMovieInfoById writes them.

@@ -98,7 +98,7 @@ namespace MediaPortal.Video.Database
 				string strName = System.IO.Path.GetFileNameWithoutExtension(files[i]);
 				if (mProgress != null)
 					mProgress.OnProgress("Actor " + strActor, strName, "", Math.Max(1, (i + 1) * 100 / files.Length));
-				if (string.Equals(strName, strActor.Trim(), StringComparison.OrdinalIgnoreCase))
+				if (string.Equals(strName, strActor, StringComparison.OrdinalIgnoreCase))
 					mFound.Add(System.IO.Path.GetFullPath(files[i]));
 			}
 		}

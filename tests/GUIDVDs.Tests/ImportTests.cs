@@ -22,13 +22,21 @@ namespace GUIDVDs.Tests
 			Assert.Equal("Amelie", db.GetTitles("4", "unknown", "").GetField(0, 1));
 		}
 
+		private static void WritePicture(string strFile, int iWidth, int iHeight)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(strFile));
+			using (Bitmap picture = new Bitmap(iWidth, iHeight))
+				picture.Save(strFile, ImageFormat.Png);
+		}
+
 		[Fact]
-		public void ScanWithThumbnailsStoresTheLocalLargeCover()
+		public void ScanWithThumbnailsAndActorPicturesMakesThemLocally()
 		{
 			string strCover = Path.Combine(mDir, "matrix.png");
-			using (Bitmap picture = new Bitmap(600, 800))
-				picture.Save(strCover, ImageFormat.Png);
-			WriteSettings("XMLDirName", WriteCollection(strCover), "CopyThumbnails", "True", "LocalImage", "True");
+			WritePicture(strCover, 600, 800);
+			foreach (string strName in new string[] {"Keanu Reeves", "Laurence Fishburne", "Lana Wachowski"})
+				WritePicture(Path.Combine("actors", strName + ".png"), 300, 400);
+			WriteSettings("XMLDirName", WriteCollection(strCover), "CopyThumbnails", "True", "LocalImage", "True", "ActorInfo", "True");
 			GUIDVDs.OnScan();
 
 			string strLarge = Path.Combine("thumbs", "MovieTitle", "Matrix, TheL.jpg");
@@ -37,6 +45,10 @@ namespace GUIDVDs.Tests
 				Assert.Equal(128, thumb.Height);
 			using (Image large = Image.FromFile(strLarge))
 				Assert.Equal(512, large.Height);
+			// One actor a disc by default, and the director.
+			Assert.True(File.Exists(Path.Combine("thumbs", "MovieActors", "Keanu Reeves.jpg")));
+			Assert.False(File.Exists(Path.Combine("thumbs", "MovieActors", "Laurence Fishburne.jpg")));
+			Assert.True(File.Exists(Path.Combine("thumbs", "MovieActors", "Lana WachowskiL.jpg")));
 		}
 
 		[Fact]
