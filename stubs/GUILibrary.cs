@@ -391,8 +391,6 @@ namespace MediaPortal.GUI.Library
 		public int SenderControlId;
 		public int TargetControlId;
 		public int Param1;
-		public int Param2;
-		public object Object;
 
 		public GUIMessage(MessageType message, int iWindowId, int iSenderId, int iControlId, int iParam1, int iParam2, object obj)
 		{
@@ -401,8 +399,6 @@ namespace MediaPortal.GUI.Library
 			SenderControlId = iSenderId;
 			TargetControlId = iControlId;
 			Param1 = iParam1;
-			Param2 = iParam2;
-			Object = obj;
 		}
 	}
 
