@@ -201,10 +201,10 @@ namespace GUIDVDs
 			int.TryParse (r.Year, out val1);
 			movieDetails.Year = val1;
 
-			if (op_actorInfo)
+			if (op_actorInfo) {
 				DownloadActors(movieDetails);
-			if (op_actorInfo)
 				DownloadDirector(movieDetails);
+			}
 
 			// AddMovie returns the library id, which must be set on the details before
 			// SetMovieInfoById writes them.
