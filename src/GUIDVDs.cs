@@ -165,10 +165,11 @@ namespace GUIDVDs
       INFO = 2
     }
 
+    // The virtual keyboard's kinds of search.
     enum Search
     {
-      CONTAINS = 0,
-      STARTS = 1,
+      STARTS = 0,
+      CONTAINS = 1,
       ENDSWITH = 2,
       EQUALS = 3
     }
@@ -604,7 +605,8 @@ namespace GUIDVDs
       DVD_DB dvddb = new DVD_DB();
       string strCurrentFile, strPicture;
       GUIListItem itemHover = GetSelectedItem();
-      GUIPropertyManager.SetProperty("#selecteditem", itemHover.Label);
+      // An empty list has no selected item, and then the hover shows nothing.
+      GUIPropertyManager.SetProperty("#selecteditem", itemHover == null ? "" : itemHover.Label);
 
       GUIImage image = (GUIImage)GetControl(1000);
       // All five stars are hidden first so that only the title branch below can show any; every
@@ -735,6 +737,8 @@ namespace GUIDVDs
     {
       FilterType = s_BtnType;
       GUIListItem item = GetSelectedItem();
+      if (item == null)
+        return;
       // The selected label and the current type are written to the plugin settings before
       // switching windows, since the details and titles windows read them from there to know what
       // to show.
@@ -1055,13 +1059,13 @@ namespace GUIDVDs
         //contains
         case (int)Search.CONTAINS:
           // The chosen kind of search decides where the "%" wildcards go before the text reaches
-          // the database query. An unknown kind leaves the text with no wildcard at all.
-          sString = sString + "%";
+          // the database query. Equals and an unknown kind leave the text with no wildcard at all.
+          sString = "%" + sString + "%";
           break;
 
         //starts with
         case (int)Search.STARTS:
-          sString = "%" + sString + "%";
+          sString = sString + "%";
           break;
 
         //endswith
@@ -1071,7 +1075,6 @@ namespace GUIDVDs
 
         //equals
         case (int)Search.EQUALS:
-          sString = sString + "%";
           break;
       }
       return bRet;

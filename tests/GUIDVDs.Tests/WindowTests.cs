@@ -107,12 +107,21 @@ namespace GUIDVDs.Tests
 		[Fact]
 		public void FilterFromTheContextMenuNarrowsTheList()
 		{
-			Run("menu", "1\nmat\n1\n");
+			Run("menu", "1\natri\n1\n");
 			Assert.Equal("Matrix, The|12;", Items());
 			Assert.Equal("1 Objects", GUIPropertyManager.GetProperty("#itemcount"));
 			// A cancelled keyboard keeps the list.
 			Run("menu", "1\n\n");
 			Assert.Equal("Matrix, The|12;", Items());
+			Run("menu", "1\nam\n0\n");
+			Assert.Equal("Amelie|3;", Items());
+			Assert.Equal("****.", Stars());
+			// "Is" takes the whole title: nothing matches, and the empty list shows no hover.
+			Run("menu\nclick 10", "1\nam\n3\n");
+			Assert.Equal("", Items());
+			Assert.Equal(".....", Stars());
+			Assert.Equal(7999, GUIWindowManager.ActiveWindow);
+			Assert.DoesNotContain("NullReferenceException", File.ReadAllText("MediaPortal.log"));
 		}
 
 		[Fact]
