@@ -702,7 +702,7 @@ namespace GUIDVDs
           GUIPropertyManager.SetProperty("#slotnumber", "");
           GUIPropertyManager.SetProperty("#xmlf", "");
           image.ColourDiffuse = 0xffffffff;
-          GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, d_Item);
+          GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, listView.SelectedListItemIndex);
           strCurrentFile = GUIPropertyManager.GetProperty("#selecteditem");
           strPicture = Utils.GetCoverArtName(Thumbs.MovieActors, strCurrentFile);
           if (System.IO.File.Exists(strPicture))
@@ -718,7 +718,7 @@ namespace GUIDVDs
           GUIPropertyManager.SetProperty("#slotnumber", "");
           GUIPropertyManager.SetProperty("#xmlf", "");
           image.ColourDiffuse = 0xffffffff;
-          GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, a_Item);
+          GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, listView.SelectedListItemIndex);
           strCurrentFile = GUIPropertyManager.GetProperty("#selecteditem");
           strPicture = Utils.GetCoverArtName(Thumbs.MovieActors, strCurrentFile);
           if (System.IO.File.Exists(strPicture))

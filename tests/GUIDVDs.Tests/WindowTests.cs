@@ -159,6 +159,11 @@ namespace GUIDVDs.Tests
 		{
 			Run("click 3\nselect 1\nclick 10\nback\nclick 3", "2\n4\n");
 			Assert.Equal("Jean-Pierre Jeunet", GUIPropertyManager.GetProperty("#selecteditem"));
+			// Back from a director's titles, the cursor moves on from the director opened.
+			Run("select 1\nclick 10\nback\nselect 0", "");
+			Assert.Equal("Jean-Pierre Jeunet", GUIPropertyManager.GetProperty("#selecteditem"));
+			Run("click 3\nselect 1\nclick 10\nback\nselect 0", "5\n");
+			Assert.Equal("Keanu Reeves", GUIPropertyManager.GetProperty("#selecteditem"));
 		}
 
 		[Fact]
