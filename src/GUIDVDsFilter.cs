@@ -101,6 +101,8 @@ namespace GUIDVDs
 					// LoadTitles is in place. Each time the window opens it starts in list view,
 					// with the thumbnails hidden.
 					LoadTitles();
+					_MapSettings.ViewAs=(int)View.VIEW_AS_LIST;
+					GUIControl.SetControlLabel(GetID,(int)Controls.CONTROL_BTNVIEWASICONS,GUILocalizeStrings.Get(101));
 					GUIControl.DisableControl(GetID,(int)Controls.CONTROL_THUMBS);
 					GUIControl.HideControl(GetID,(int)Controls.CONTROL_THUMBS);
 					GUIControl.EnableControl(GetID,(int)Controls.CONTROL_LIST);

@@ -144,10 +144,14 @@ namespace GUIDVDs.Tests
 			Assert.Equal("Matrix, The|12;", Items());
 			Assert.Equal("Slot 12", GUIPropertyManager.GetProperty("#slotnumber"));
 
-			Run("click 10", "");
+			Run("click 2\nclick 11", "");
 			Assert.Equal("Matrix, The", GUIPropertyManager.GetProperty("#selecteditem"));
 			Run("back", "");
 			Assert.Equal(7910, GUIWindowManager.ActiveWindow);
+			// The window opens again in list view, and the view button goes on from there.
+			Assert.Equal("View: List", Control(2).Label);
+			Run("click 2", "");
+			Assert.True(Control(11).Visible && !Control(10).Visible);
 			Run("back", "");
 			Assert.Equal(7999, GUIWindowManager.ActiveWindow);
 			Run("back", "");
