@@ -832,7 +832,7 @@ namespace GUIDVDs
 			}
 
       //DVD_FOLDERNAME;
-      switch (strMovieTemplate)
+      switch (Directory.Exists(strDvdMount) ? strMovieTemplate : "")
       {
         case "[DVDFOLDERNAME]":
           string[] dirs = {};

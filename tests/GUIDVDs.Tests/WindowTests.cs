@@ -199,6 +199,11 @@ namespace GUIDVDs.Tests
 			strOutput = Run("select 0\nclick 6", "");
 			Assert.Contains("[OK] with slot number  3", strOutput);
 			Assert.Contains("[player] play the disc drive", strOutput);
+
+			// With no movie folder set, the disc is asked for.
+			WriteSettings("MovieDirName", "");
+			strOutput = Run("select 1\nclick 6", "");
+			Assert.Contains("[OK] with slot number  12", strOutput);
 		}
 	}
 }
