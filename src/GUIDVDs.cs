@@ -797,8 +797,9 @@ namespace GUIDVDs
     protected override void OnPageLoad()
     {
       base.OnPageLoad();
-      // The sort handler is attached on each page load, so it is attached again every time the
-      // window is shown.
+      // The sort handler is attached on each page load; it is taken off first, so that it is
+      // attached once however often the window is shown.
+      btnSortBy.SortChanged -= new SortEventHandler(SortChanged);
       btnSortBy.SortChanged += new SortEventHandler(SortChanged);
     }
 
@@ -817,14 +818,15 @@ namespace GUIDVDs
 
       //Filter out silly characters
       itemHoverLabel = itemHoverLabel.Replace(", The", "");
-      itemHoverLabel = itemHoverLabel.Replace(", A", "");
       itemHoverLabel = itemHoverLabel.Replace(", Az", "");
+      itemHoverLabel = itemHoverLabel.Replace(", A", "");
       itemHoverLabel = itemHoverLabel.Replace(", Les", "");
       itemHoverLabel = itemHoverLabel.Replace(" ", "");
       itemHoverLabel = Utils.FilterFileName(itemHoverLabel);
 
       // The mount folder and name template come from the main settings file. An unknown or empty
-      // template leaves nothing to play and falls through to the disc prompt.
+      // template, or a mount folder that is not there, leaves nothing to play and falls through
+      // to the disc prompt.
       using (Settings xmlreader = new Settings("MediaPortal.xml"))
 			{
 				strDvdMount = xmlreader.GetValueAsString("MyDVDs", "MovieDirName", "");

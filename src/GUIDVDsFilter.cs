@@ -305,8 +305,8 @@ namespace GUIDVDs
 			using(Settings xmlreader = new Settings("MyDVDs.xml"))
 			{
 				// The chosen title is written to MyDVDs.xml before the switch so the detail window
-				// 7920 can read it as "selitem".
-				xmlreader.SetValue("myDVDs", "selitem", item.Label);
+				// 7920 can read it as "selitem", with its double quotes back as LoadTitles found them.
+				xmlreader.SetValue("myDVDs", "selitem", item.Label.Replace("'", "\""));
 			}
 			// The index is kept so the same item is reselected when this window is loaded again.
 			t_Item = iItem;
