@@ -498,8 +498,8 @@ namespace GUIDVDs
         GUIListItem item = new GUIListItem();
         // Column 1 is the text shown and column 0 is the key passed to the count lookup; the other
         // grouped loaders follow the same layout.
-        item.Label = set.GetField(i, (int)1);
-        item.Label2 = dvddb.YearCount(set.GetField(i, (int)0));
+        item.Label = set.GetField(i, 1);
+        item.Label2 = dvddb.YearCount(set.GetField(i, 0));
         GUIControl.AddListItemControl(GetID, (int)Controls.CONTROL_LIST, item);
       }
       //restore item selection
@@ -526,8 +526,8 @@ namespace GUIDVDs
       for (int i = 0; i < set.Rows.Count; i++)
       {
         GUIListItem item = new GUIListItem();
-        item.Label = set.GetField(i, (int)1);
-        item.Label2 = dvddb.GenreCount(set.GetField(i, (int)0));
+        item.Label = set.GetField(i, 1);
+        item.Label2 = dvddb.GenreCount(set.GetField(i, 0));
         GUIControl.AddListItemControl(GetID, (int)Controls.CONTROL_LIST, item);
       }
 
@@ -555,8 +555,8 @@ namespace GUIDVDs
       for (int i = 0; i < set.Rows.Count; i++)
       {
         GUIListItem item = new GUIListItem();
-        item.Label = set.GetField(i, (int)1);
-        item.Label2 = dvddb.DirectorCount(set.GetField(i, (int)0));
+        item.Label = set.GetField(i, 1);
+        item.Label2 = dvddb.DirectorCount(set.GetField(i, 0));
         GUIControl.AddListItemControl(GetID, (int)Controls.CONTROL_LIST, item);
       }
 
@@ -584,8 +584,8 @@ namespace GUIDVDs
       for (int i = 0; i < set.Rows.Count; i++)
       {
         GUIListItem item = new GUIListItem();
-        item.Label = set.GetField(i, (int)1);
-        item.Label2 = dvddb.ActorCount(set.GetField(i, (int)0));
+        item.Label = set.GetField(i, 1);
+        item.Label2 = dvddb.ActorCount(set.GetField(i, 0));
         GUIControl.AddListItemControl(GetID, (int)Controls.CONTROL_LIST, item);
       }
       //restore item selection
@@ -608,7 +608,7 @@ namespace GUIDVDs
       // An empty list has no selected item, and then the hover shows nothing.
       GUIPropertyManager.SetProperty("#selecteditem", itemHover == null ? "" : itemHover.Label);
 
-      GUIImage image = (GUIImage)GetControl(1000);
+      GUIImage image = (GUIImage)GetControl((int)Controls.CONTROL_IMAGE);
       // All five stars are hidden first so that only the title branch below can show any; every
       // other view leaves them hidden.
       GUIControl.HideControl(GetID, (int)Controls.CONTROL_STAR1);

@@ -248,7 +248,7 @@ namespace GUIDVDs
 
 			GUIImage imgx = (GUIImage)GetControl((int)Controls.CONTROL_IMAGE);
 			// A full-white diffuse shows the cover with its own colours.
-			imgx.ColourDiffuse = (long)0xffffffff;
+			imgx.ColourDiffuse = 0xffffffff;
 			imgx.SetFileName(Hover[1]);
 
 			//Disable Rating star
@@ -335,8 +335,7 @@ namespace GUIDVDs
 			
 			public MapSettings()
 			{
-				// 0 matches View.VIEW_AS_LIST, so a new settings object starts in list view.
-				_ViewAs=0;
+				_ViewAs=(int)View.VIEW_AS_LIST;
 			}
 
 			#region

@@ -108,9 +108,8 @@ GUIControl.SetControlLabel(GetID, (int)Controls.CONTROL_TEXTBOX, strLine);
 String[] values1 = dvddatabase.GetInfo2(Selitem);
 strLine = string.Format("{0} {1}", "Slot", values1[0]);
 GUIPropertyManager.SetProperty("#slotnumber", strLine);
-// 1000 is the same id as Controls.CONTROL_IMAGE, so the skin must hold a GUIImage under that id or
-// this cast fails.
-GUIImage image = (GUIImage)GetControl(1000);
+// The skin must hold a GUIImage under this id or this cast fails.
+GUIImage image = (GUIImage)GetControl((int)Controls.CONTROL_IMAGE);
 // The full-opacity white diffuse shows the cover in its own colours.
 image.ColourDiffuse = 0xffFFFFFF;
 image.SetFileName(values1[1]);
