@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using System.Drawing;
-using System.Collections;
 using SQLite.NET;
 using MediaPortal.Video.Database;
 using MediaPortal.GUI.Library;
@@ -508,7 +507,6 @@ namespace GUIDVDs
 
 		public SQLiteResultSet GetTitles(string Filter, string Item, string strFilter)
 		{
-			ArrayList al = new ArrayList();
 			String strSQL = "";
 
 			switch (Filter)
@@ -545,7 +543,6 @@ namespace GUIDVDs
 		
 		public SQLiteResultSet GetYears(string strFilter)
 		{
-			ArrayList al = new ArrayList();
 			string strSQL = "";
 			if (!string.IsNullOrEmpty(strFilter)) 
 	            strSQL = String.Format("select * from year where strYear like '{0}' order by strYear", EscapeSql(strFilter));
@@ -559,7 +556,6 @@ namespace GUIDVDs
 		
 		public SQLiteResultSet GetGenres(string strFilter)
 		{
-			ArrayList al = new ArrayList();
 			string strSQL = "";
 			if (!string.IsNullOrEmpty(strFilter)) 
 	            strSQL = String.Format("select * from genre where strGenre like '{0}' order by strGenre", EscapeSql(strFilter));
@@ -573,12 +569,11 @@ namespace GUIDVDs
 		
 		public SQLiteResultSet GetDirectors(string strFilter)
 		{
-			ArrayList al = new ArrayList();
 			string strSQL = "";
 			if (!string.IsNullOrEmpty(strFilter)) 
 	            strSQL = String.Format("select * from directors where strdirector like '{0}' order by strDirector", EscapeSql(strFilter));
 			else
-               strSQL = String.Format("select * from directors order by strDirector");
+               strSQL = "select * from directors order by strDirector";
 
 			SQLiteResultSet results;
 			results = m_db.Execute(strSQL);
@@ -587,7 +582,6 @@ namespace GUIDVDs
 		
 		public SQLiteResultSet GetActors(string strFilter)
 		{
-			ArrayList al = new ArrayList();
 			string strSQL = "";
 
 			if (!string.IsNullOrEmpty(strFilter)) 
@@ -686,7 +680,6 @@ namespace GUIDVDs
 		/// </summary>
 		public string YearCount(string idYear)
 		{
-			ArrayList al = new ArrayList();
 			string strSQL = "";
 
 			strSQL = String.Format("select * from yearlinkdvd where idYear = '{0}'", EscapeSql(idYear));
@@ -699,7 +692,6 @@ namespace GUIDVDs
 		
 		public string GenreCount(string idGenre)
 		{
-			ArrayList al = new ArrayList();
 			string strSQL = "";
 
 			strSQL = String.Format("select * from genrelinkdvd where idGenre = '{0}'", EscapeSql(idGenre));
@@ -712,7 +704,6 @@ namespace GUIDVDs
 		
 		public string DirectorCount(string idDirector)
 		{
-			ArrayList al = new ArrayList();
 			string strSQL = "";
 
 			strSQL = String.Format("select * from directorslinkdvd where iddirector = '{0}'", EscapeSql(idDirector));
@@ -725,7 +716,6 @@ namespace GUIDVDs
 		
 		public string ActorCount(string idActor)
 		{
-			ArrayList al = new ArrayList();
 			string strSQL = "";
 
 			strSQL = String.Format("select * from actorlinkdvd where idActor = '{0}'", EscapeSql(idActor));

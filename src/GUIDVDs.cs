@@ -508,7 +508,7 @@ namespace GUIDVDs
         GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, y_Item);
       }
 
-      string strObjects = string.Format("{0} {1}", set.Rows.Count.ToString(), GUILocalizeStrings.Get(632));
+      string strObjects = string.Format("{0} {1}", set.Rows.Count, GUILocalizeStrings.Get(632));
       GUIPropertyManager.SetProperty("#itemcount", strObjects);
 
       Sethover();
@@ -537,7 +537,7 @@ namespace GUIDVDs
         GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, g_Item);
       }
 
-      string strObjects = string.Format("{0} {1}", set.Rows.Count.ToString(), GUILocalizeStrings.Get(632));
+      string strObjects = string.Format("{0} {1}", set.Rows.Count, GUILocalizeStrings.Get(632));
       GUIPropertyManager.SetProperty("#itemcount", strObjects);
 
       Sethover();
@@ -566,7 +566,7 @@ namespace GUIDVDs
         GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, d_Item);
       }
 
-      string strObjects = string.Format("{0} {1}", set.Rows.Count.ToString(), GUILocalizeStrings.Get(632));
+      string strObjects = string.Format("{0} {1}", set.Rows.Count, GUILocalizeStrings.Get(632));
       GUIPropertyManager.SetProperty("#itemcount", strObjects);
 
       Sethover();
@@ -594,7 +594,7 @@ namespace GUIDVDs
         GUIControl.SelectItemControl(GetID, (int)Controls.CONTROL_LIST, a_Item);
       }
 
-      string strObjects = string.Format("{0} {1}", set.Rows.Count.ToString(), GUILocalizeStrings.Get(632));
+      string strObjects = string.Format("{0} {1}", set.Rows.Count, GUILocalizeStrings.Get(632));
       GUIPropertyManager.SetProperty("#itemcount", strObjects);
 
       Sethover();
@@ -627,9 +627,8 @@ namespace GUIDVDs
             string[] strHover = dvddb.GetHover(itemHoverLabel);
 
             string strSlot = string.Format("{0} {1}", "Slot ", strHover[0]);
-            string strXmlFile = string.Format("{0}", strHover[2]);
             GUIPropertyManager.SetProperty("#slotnumber", strSlot);
-            GUIPropertyManager.SetProperty("#xmlf", strXmlFile);
+            GUIPropertyManager.SetProperty("#xmlf", strHover[2]);
 
             image.ColourDiffuse = 0xffffffff;
             Log.Info("Load thurmbnail from :{0}", strHover[1]);
@@ -837,17 +836,13 @@ namespace GUIDVDs
       switch (Directory.Exists(strDvdMount) ? strMovieTemplate : "")
       {
         case "[DVDFOLDERNAME]":
-          string[] dirs = {};
-          {
-            dirs = Directory.GetDirectories(strDvdMount);
-            // This path is the fallback used when the folder scan below finds no match; it is
-            // built from the reduced title directly under the mount folder.
-            strPlay = @strDvdMount + @"\" + itemHoverLabel.Trim() + @"\VIDEO_TS\VIDEO_TS.IFO";
-          }
+          string[] dirs = Directory.GetDirectories(strDvdMount);
+          // This path is the fallback used when the folder scan below finds no match; it is
+          // built from the reduced title directly under the mount folder.
+          strPlay = @strDvdMount + @"\" + itemHoverLabel.Trim() + @"\VIDEO_TS\VIDEO_TS.IFO";
 
-          foreach (string subDirs in dirs)
+          foreach (string filename in dirs)
           {
-            string filename = subDirs;
             string filenameFilter = Utils.FilterFileName(filename);
             filenameFilter = filenameFilter.Replace(" ", "");
             // The first subfolder whose reduced name contains the title and that holds a DVD
@@ -862,14 +857,10 @@ namespace GUIDVDs
           }
           break;
         case "[AVIFOLDERNAME]":
-          string[] dirsAvi = { };
-          {
-              dirsAvi = Directory.GetDirectories(strDvdMount);
-          }
+          string[] dirsAvi = Directory.GetDirectories(strDvdMount);
 
-          foreach (string subDirsAvi in dirsAvi)
+          foreach (string filename in dirsAvi)
           {
-            string filename = subDirsAvi;
             string filenameFilter = Utils.FilterFileName(filename);
             filenameFilter = filenameFilter.Replace(" ", "");
             if (filenameFilter.ToUpper().Contains(itemHoverLabel.ToUpper().Trim()))
@@ -889,9 +880,8 @@ namespace GUIDVDs
 
         case "[AVIFILENAME]":
           string[] dirsAvi2 =  Directory.GetFiles(strDvdMount, "*.avi");
-          foreach (string subDirsAvi in dirsAvi2)
+          foreach (string filename in dirsAvi2)
           {
-            string filename = subDirsAvi;
             string filenameFilter = Utils.FilterFileName(filename);
             filenameFilter = filenameFilter.Replace(" ", "");
             if (filenameFilter.ToUpper().Contains(itemHoverLabel.ToUpper().Trim()))
@@ -903,9 +893,8 @@ namespace GUIDVDs
           break;
         case "[ISOFILENAME]":
           string[] dirsIso = Directory.GetFiles(strDvdMount, "*.ISO");
-          foreach (string subDirsAvi in dirsIso)
+          foreach (string filename in dirsIso)
           {
-            string filename = subDirsAvi;
             string filenameFilter = Utils.FilterFileName(filename);
             filenameFilter = filenameFilter.Replace(" ", "");
             if (filenameFilter.ToUpper().Contains(itemHoverLabel.ToUpper().Trim()))
@@ -1055,8 +1044,7 @@ namespace GUIDVDs
     {
       int iSrch = 0;
       bool bRet = GetUserInputString(ref sString, ref iSrch);
-      int iFi = iSrch;
-      switch (iFi)
+      switch (iSrch)
       {
         //contains
         case (int)Search.CONTAINS:

@@ -243,8 +243,7 @@ namespace GUIDVDs
 			string Slot = string.Format("{0} {1}", "Slot", Hover[0]);
 			GUIPropertyManager.SetProperty("#slotnumber", Slot);
 
-			string xmlf = string.Format("{0}", Hover[2]);
-			GUIPropertyManager.SetProperty("#xmlf", xmlf);
+			GUIPropertyManager.SetProperty("#xmlf", Hover[2]);
 
 			GUIImage imgx = (GUIImage)GetControl((int)Controls.CONTROL_IMAGE);
 			// A full-white diffuse shows the cover with its own colours.
