@@ -596,7 +596,7 @@ namespace GUIDVDs
 		
 //----------------------------------------------------------------------------
 
-		public string[] GetInfo1(string Item)
+		public string[] GetInfo(string Item)
 		{
 			String strLabel = "";
 			String strYear = "";
@@ -627,7 +627,7 @@ namespace GUIDVDs
 			return Arg;
 		}
 
-		public string[] GetInfo2(string Item)
+		public string[] GetSlotAndImage(string Item)
 		{
 			String strSlot = "";
 			String strImage = "";
@@ -648,28 +648,28 @@ namespace GUIDVDs
 			return Arg;
 		}
 
-		public string[] GetHover(string Arg1)
+		public string[] GetHover(string Item)
 		{
-			String strYear = "";
-			String strGenre = "";
+			String strSlot = "";
+			String strImage = "";
 			String strFile = "";
 			String strRating = "";
 			
 			String strSQL;
-			strSQL = String.Format("select * from dvd where strLabel = '{0}'", EscapeSql(Arg1));
+			strSQL = String.Format("select * from dvd where strLabel = '{0}'", EscapeSql(Item));
 
 			SQLiteResultSet results;
 			results = m_db.Execute(strSQL);
 			if (results.Rows.Count > 0)
 			{
-				strYear = results.GetField(0, 2);
-				strGenre =results.GetField(0, 3);
+				strSlot = results.GetField(0, 2);
+				strImage =results.GetField(0, 3);
 				// Column 4 holds the file name AddDVD stores; only its last path part is shown.
 				strFile = Path.GetFileName(results.GetField(0, 4));
 				strRating = results.GetField(0, 5);
 			}
 
-			string[] tmp = {strYear, strGenre, strFile, strRating};
+			string[] tmp = {strSlot, strImage, strFile, strRating};
 			
 			return tmp;
 		}

@@ -151,7 +151,7 @@ namespace GUIDVDs
       RATING = 5
     }
 
-    // Positions in DVD_DB.GetInfo1.
+    // Positions in DVD_DB.GetInfo.
     enum SInfo
     {
       INFO_YEAR = 1,
@@ -440,7 +440,7 @@ namespace GUIDVDs
         item.Label = set.GetField(i, (int)STitle.TITLE);
         // The extra info is fetched for every row, even when the second label shows the slot or
         // rating.
-        string[] strInfo = dvddb.GetInfo1(set.GetField(i, (int)STitle.TITLE));
+        string[] strInfo = dvddb.GetInfo(set.GetField(i, (int)STitle.TITLE));
         
         if (infoType == (int)Label.SLOTN)
         {
@@ -940,10 +940,10 @@ namespace GUIDVDs
     {
       // The scan loads the settings form without showing it, then runs the import as if its button
       // had been pressed.
-      MyDVDs dvddb = new MyDVDs(1);
+      MyDVDs setup = new MyDVDs(1);
 
-      dvddb.MyDVDs_Load(null, null);
-      dvddb.ButImport_Click(null, null);
+      setup.MyDVDs_Load(null, null);
+      setup.ButImport_Click(null, null);
     }
 
     protected override void OnShowContextMenu()

@@ -88,9 +88,9 @@ Filter = xmlreader.GetValue("myDVDs", "filterid");}
 // Selitem and Filter come from the MyDVDs.xml settings written by the list screen, so this screen
 // shows whichever disc was last selected there.
 DVD_DB dvddatabase = new DVD_DB();
-// The GetInfo1 array is read by position: 0 is the title, 1 the year, 2 the genre, 4, 5 and 6 feed
+// The GetInfo array is read by position: 0 is the title, 1 the year, 2 the genre, 4, 5 and 6 feed
 // the text box.
-String[] values = dvddatabase.GetInfo1(Selitem);
+String[] values = dvddatabase.GetInfo(Selitem);
 string strLine = string.Format("1 {0}", GUILocalizeStrings.Get(632));
 GUIPropertyManager.SetProperty("#itemcount", strLine);
 GUIPropertyManager.SetProperty("#selecteditem", values[0]);
@@ -105,7 +105,7 @@ GUILocalizeStrings.Get(177), values[6], GUILocalizeStrings.Get(206), values[4]);
 // Double quotes are turned into single quotes before the text reaches the text box.
 strLine = strLine.Replace(@"""", @"'");
 GUIControl.SetControlLabel(GetID, (int)Controls.CONTROL_TEXTBOX, strLine);
-String[] values1 = dvddatabase.GetInfo2(Selitem);
+String[] values1 = dvddatabase.GetSlotAndImage(Selitem);
 strLine = string.Format("{0} {1}", "Slot", values1[0]);
 GUIPropertyManager.SetProperty("#slotnumber", strLine);
 // The skin must hold a GUIImage under this id or this cast fails.

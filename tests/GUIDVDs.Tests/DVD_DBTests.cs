@@ -74,11 +74,11 @@ namespace GUIDVDs.Tests
 		public void InfoAndHoverReadTheDiscByTitle()
 		{
 			Assert.Equal(new string[] {"Matrix, The", "1999", "Science Fiction", "Lana Wachowski",
-				"Keanu Reeves as Neo\nLaurence Fishburne as Morpheus", "A hacker wakes up.", "Holds up."}, mDB.GetInfo1("Matrix, The"));
-			Assert.Equal(new string[] {"12", "/covers/matrix.jpg"}, mDB.GetInfo2("Matrix, The"));
+				"Keanu Reeves as Neo\nLaurence Fishburne as Morpheus", "A hacker wakes up.", "Holds up."}, mDB.GetInfo("Matrix, The"));
+			Assert.Equal(new string[] {"12", "/covers/matrix.jpg"}, mDB.GetSlotAndImage("Matrix, The"));
 			Assert.Equal(new string[] {"12", "/covers/matrix.jpg", "0001.xml", "8.7"}, mDB.GetHover("Matrix, The"));
 			// Missing values are stored as "unknown"; an unknown title gives empty fields.
-			Assert.Equal("unknown", mDB.GetInfo1("Amelie")[5]);
+			Assert.Equal("unknown", mDB.GetInfo("Amelie")[5]);
 			Assert.Equal(new string[] {"", "", "", ""}, mDB.GetHover("Alien"));
 		}
 
@@ -92,7 +92,7 @@ namespace GUIDVDs.Tests
 			Assert.Equal("", Titles(mDB.GetTitles("0", "All", "Ocean's%")));
 			Assert.Equal("", Titles(mDB.GetTitles("1", "Ocean's", "")));
 			Assert.Equal("", Titles(mDB.GetActors("O'Brien")));
-			Assert.Equal("", mDB.GetInfo1("Ocean's Eleven")[0]);
+			Assert.Equal("", mDB.GetInfo("Ocean's Eleven")[0]);
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace GUIDVDs.Tests
 
 			DVD_DB db = new DVD_DB();
 			Assert.Equal(2, db.GetTitles("0", "All", "").Rows.Count);
-			string[] strInfo = db.GetInfo1("Matrix, The");
+			string[] strInfo = db.GetInfo("Matrix, The");
 			Assert.Equal("Science Fiction", strInfo[2]);
 			Assert.Equal("Keanu Reeves as Neo\nLaurence Fishburne as Morpheus", strInfo[4]);
 			Assert.Equal(new string[] {"3", "unknown", "0002.xml", "7.5"}, db.GetHover("Amelie"));
@@ -40,7 +40,7 @@ namespace GUIDVDs.Tests
 			GUIDVDs.OnScan();
 
 			string strLarge = Path.Combine("thumbs", "MovieTitle", "Matrix, TheL.jpg");
-			Assert.Equal(strLarge, new DVD_DB().GetInfo2("Matrix, The")[1]);
+			Assert.Equal(strLarge, new DVD_DB().GetSlotAndImage("Matrix, The")[1]);
 			using (Image thumb = Image.FromFile(Path.Combine("thumbs", "MovieTitle", "Matrix, The.jpg")))
 				Assert.Equal(128, thumb.Height);
 			using (Image large = Image.FromFile(strLarge))
