@@ -71,7 +71,7 @@ namespace GUIDVDs
 				if ( !string.IsNullOrEmpty(value) && value.IndexOf("/") > 0)
 				{
 					string[] t = value.Split( new char[]{'/'} );
-					this.mGenre = t[0].ToString();
+					this.mGenre = t[0];
 				}
 				else this.mGenre = value;
 			}

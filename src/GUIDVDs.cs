@@ -839,7 +839,7 @@ namespace GUIDVDs
           string[] dirs = Directory.GetDirectories(strDvdMount);
           // This path is the fallback used when the folder scan below finds no match; it is
           // built from the reduced title directly under the mount folder.
-          strPlay = @strDvdMount + @"\" + itemHoverLabel.Trim() + @"\VIDEO_TS\VIDEO_TS.IFO";
+          strPlay = strDvdMount + @"\" + itemHoverLabel.Trim() + @"\VIDEO_TS\VIDEO_TS.IFO";
 
           foreach (string filename in dirs)
           {
